@@ -1,0 +1,8 @@
+namespace IXVEVO.SSF.WebService
+{
+    public interface ISsfServer
+    {
+        void Start();
+        void Stop();
+    }
+}
