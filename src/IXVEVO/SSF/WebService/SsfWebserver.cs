@@ -419,9 +419,10 @@ namespace IXVEVO.SSF.WebService
             }
             catch (Exception ex)
             {
-                // Our own 404 exceptions, and handler-thrown HttpExceptions, pass through
-                // unchanged so their status is kept.
+                // Our own 404 exceptions, and handler-thrown HttpExceptions (which Invoke wraps in a
+                // TargetInvocationException), pass through unchanged so their status is kept.
                 if (ex is HttpException) throw; //Do not wrap thrown http exceptions.
+                if (ex is TargetInvocationException && ex.InnerException is HttpException) throw ex.InnerException;
 
                 var friendlyExceptionMessageString = string.Format("Error performing action '{0}' in controller '{1}", action, controllerName);
                 
