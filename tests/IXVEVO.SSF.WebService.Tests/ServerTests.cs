@@ -46,8 +46,7 @@ namespace IXVEVO.SSF.WebService.Tests
         public void MissingOriginIsRefusedAsMalformed()
         {
             var reply = Get("/version");
-            Assert.Equal(403, reply.Status);
-            Assert.Equal("MalformedOrigin", reply.Json["message"]);
+            AssertReply(reply, 403, "MalformedOrigin");
             Assert.Equal(403, reply.Json["code"]);
             Assert.Equal("error", reply.Json["status"]);
         }
@@ -58,8 +57,7 @@ namespace IXVEVO.SSF.WebService.Tests
             for (int i = 0; i < 2; i++)
             {
                 var reply = Get("/version", origin: "http://not-approved.test");
-                Assert.Equal(403, reply.Status);
-                Assert.Equal("OriginNotHp", reply.Json["message"]);
+                AssertReply(reply, 403, "OriginNotHp");
             }
             string configVersion = FileVersionInfo.GetVersionInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HPSSF_Config.dll")).FileVersion;
             lock (_reports)
@@ -77,24 +75,20 @@ namespace IXVEVO.SSF.WebService.Tests
             foreach (string origin in new[] { "http://localhost", "http://App.Example.com" })
             {
                 var reply = Get("/nosuch", origin: origin);
-                Assert.Equal(404, reply.Status);
-                Assert.Equal("ControllerNotFound", reply.Json["message"]);
+                AssertReply(reply, 404, "ControllerNotFound");
                 Assert.Equal(origin, reply.Headers["Access-Control-Allow-Origin"]);
             }
             var refused = Get("/nosuch", origin: "http://example.com.evil.test");
-            Assert.Equal(403, refused.Status);
-            Assert.Equal("OriginNotHp", refused.Json["message"]);
+            AssertReply(refused, 403, "OriginNotHp");
         }
 
         [Fact]
         public void MissingAndIgnoredControllersAreNotFound()
         {
             var reply = Get("/", origin: "http://localhost");
-            Assert.Equal(404, reply.Status);
-            Assert.Equal("ControllerNotProvided", reply.Json["message"]);
+            AssertReply(reply, 404, "ControllerNotProvided");
             reply = Get("/favicon.ico", origin: "http://localhost");
-            Assert.Equal(404, reply.Status);
-            Assert.Equal("ControllerNotFound", reply.Json["message"]);
+            AssertReply(reply, 404, "ControllerNotFound");
         }
 
         [Fact]
@@ -112,16 +106,13 @@ namespace IXVEVO.SSF.WebService.Tests
             Assert.Equal("?a=1", reply.Json["Result"]);
 
             reply = Get("/echo/nosuch", origin: "http://localhost");
-            Assert.Equal(404, reply.Status);
-            Assert.Equal("ActionNotFound", reply.Json["message"]);
+            AssertReply(reply, 404, "ActionNotFound");
 
             reply = Get("/echo?fail=1", origin: "http://localhost");
-            Assert.Equal(400, reply.Status);
-            Assert.Equal("ActionFailed", reply.Json["message"]);
+            AssertReply(reply, 400, "ActionFailed");
 
             reply = Get("/echo?fail=conflict", origin: "http://localhost");
-            Assert.Equal(409, reply.Status);
-            Assert.Equal("Conflict", reply.Json["message"]);
+            AssertReply(reply, 409, "Conflict");
         }
 
         [Fact]
@@ -135,8 +126,7 @@ namespace IXVEVO.SSF.WebService.Tests
             Assert.Equal(404, Parse(reply.Body.Substring(3, reply.Body.Length - 5))["code"]);
 
             reply = Get("/nosuch?callback=a.b", referer: "http://localhost/page");
-            Assert.Equal(400, reply.Status);
-            Assert.Equal("InvalidJsonpCallback", reply.Json["message"]);
+            AssertReply(reply, 400, "InvalidJsonpCallback");
         }
 
         [Fact]
@@ -169,12 +159,17 @@ namespace IXVEVO.SSF.WebService.Tests
             {
                 Assert.StartsWith("Listening", process.StandardOutput.ReadLine());
                 var reply = Get("/nosuch", origin: "http://localhost", port: port);
-                Assert.Equal(404, reply.Status);
-                Assert.Equal("ControllerNotFound", reply.Json["message"]);
+                AssertReply(reply, 404, "ControllerNotFound");
                 process.StandardInput.Close();
                 Assert.True(process.WaitForExit(30000));
                 Assert.Equal(0, process.ExitCode);
             }
+        }
+
+        private static void AssertReply(Reply reply, int status, string message)
+        {
+            Assert.Equal(status, reply.Status);
+            Assert.Equal(message, reply.Json["message"]);
         }
 
         private class Reply
