@@ -9,7 +9,7 @@ namespace IXVEVO.SSF.WebService.Tests
     /// <summary>
     /// The plug-in controller of the signed test assembly, found at /echo. The query string
     /// chooses a failure: "fail=conflict" throws HttpException(409), any other "fail" an ordinary
-    /// exception.
+    /// exception; "anonymous" makes Results an anonymous object.
     /// </summary>
     public class EchoController : IController
     {
@@ -31,6 +31,7 @@ namespace IXVEVO.SSF.WebService.Tests
 
         public object Results()
         {
+            if (_queryString.Contains("anonymous")) return new { Echo = _queryString };
             return _cache.Get("echo");
         }
     }

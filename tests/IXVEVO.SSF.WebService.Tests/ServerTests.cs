@@ -113,6 +113,11 @@ namespace IXVEVO.SSF.WebService.Tests
 
             reply = Get("/echo?fail=conflict", origin: "http://localhost");
             AssertReply(reply, 409, "Conflict");
+
+            reply = Get("/echo/results?anonymous", origin: "http://localhost");
+            Assert.Equal(200, reply.Json["code"]);
+            Assert.Equal("success", reply.Json["status"]);
+            Assert.Equal("?anonymous", ((Dictionary<string, object>)reply.Json["Result"])["Echo"]);
         }
 
         [Fact]

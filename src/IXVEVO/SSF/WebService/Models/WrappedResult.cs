@@ -143,10 +143,11 @@ namespace IXVEVO.SSF.WebService.Models
                         }
                     }
                 }
-                else 
-                {
-                    this.Result = o;
-                }
+                // Any other object, and an anonymous one without a version, is the result as it is.
+                this.Result = o;
+                code = HttpStatusCode.OK;
+                status = Status.Success.ToString();
+                message = "";
             }
         }
 
