@@ -123,12 +123,13 @@ namespace IXVEVO.SSF.WebService
           byte[] resData = new byte[0];
           string resType = "ResourceTypeCode.ByteArray";
           using (System.IO.Stream stream = hpssfconfigAsm.GetManifestResourceStream(asm))
-          using (ResourceReader reader = new ResourceReader(stream))
           {
             try
             {
-              // This throws if this resource stream lacks the entry; the catch then moves on to
-              // the next manifest resource. The first resource that parses as XML wins.
+              // The reader throws if the stream is not a .resources file, and this call if it lacks
+              // the entry; the catch then moves on to the next manifest resource. The first
+              // resource that parses as XML wins.
+              ResourceReader reader = new ResourceReader(stream);
               reader.GetResourceData("IXVEVO.SupportAssistant.HPSSF_Config", out resType, out resData);
 
               string unsignedText = String.Empty;
