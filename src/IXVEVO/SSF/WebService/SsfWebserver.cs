@@ -145,8 +145,8 @@ namespace IXVEVO.SSF.WebService
                             status = Status.Error.ToString(),
                             Result = errorString
                         };
-                        // Sent on the listener thread, so an unapproved caller can delay this
-                        // reply by up to the 10 second report timeout.
+                        // Sent on the listener thread before the next accept is queued, so a slow
+                        // report delays this reply and every other caller by up to 10 seconds.
                         SendDomainErrorReport(updateURLName);
                     }
                     else
