@@ -165,8 +165,11 @@ namespace IXVEVO.SSF.WebService
                 DebugLog.LogDebugMessage(String.Format("Unknown error occurred: {0}", ex),DebugLog.IndentType.Indent);
             }
             // Re-armed after every request, including failed ones, so a single bad request does
-            // not stop the server from listening.
-            _listener.BeginGetContext(GetContextCallback, null);
+            // not stop the server from listening; not once Stop has closed the listener.
+            if (_listener.IsListening)
+            {
+                _listener.BeginGetContext(GetContextCallback, null);
+            }
         }
 
         /// <summary>
