@@ -89,7 +89,7 @@ namespace IXVEVO.SSF.WebService
                 string jsonpCallback = request.QueryString.Get(CallbackKey);
                 
                 //Identify referring domain
-                string update_URL;
+                string callerUrl;
                 
                 // JSONP requests come from script tags, which send a Referer but no Origin, so the
                 // caller's site is read from the header that matches the request style.
@@ -101,19 +101,19 @@ namespace IXVEVO.SSF.WebService
                     // A repeated callback parameter arrives joined by commas, for example "a,b"
                     // gives "a".
                     jsonpCallback = jsonpCallback.Split(',')[0];
-                    update_URL = request.Headers["Referer"];
+                    callerUrl = request.Headers["Referer"];
                 }
                 else
                 {
-                    update_URL = request.Headers["Origin"];
+                    callerUrl = request.Headers["Origin"];
                 }
                 WrappedResult wrappedOutput;
                 // A missing header gives null, which also fails this check and yields 403 with
                 // MalformedOrigin.
-                if (!Uri.IsWellFormedUriString(update_URL, UriKind.Absolute))
+                if (!Uri.IsWellFormedUriString(callerUrl, UriKind.Absolute))
                 {
                     response.StatusCode = (int)HttpStatusCode.Forbidden;
-                    string errorString = String.Format("Malformed origin '{0}'", update_URL);
+                    string errorString = String.Format("Malformed origin '{0}'", callerUrl);
                     DebugLog.LogDebugMessage(errorString,DebugLog.IndentType.Indent);
                     wrappedOutput = new WrappedResult
                         {
@@ -129,12 +129,12 @@ namespace IXVEVO.SSF.WebService
                 {
                     // Only the host is compared, so the scheme and port of the calling page do not
                     // affect approval.
-                    string updateURLName = new Uri(update_URL).GetComponents(UriComponents.Host, UriFormat.Unescaped);
+                    string callerHost = new Uri(callerUrl).GetComponents(UriComponents.Host, UriFormat.Unescaped);
 
-                    if (!CheckDomain(updateURLName))
+                    if (!CheckDomain(callerHost))
                     {
                         response.StatusCode = (int)HttpStatusCode.Forbidden;
-                        string errorString = String.Format("Invalid origin or referer '{0}'", update_URL);
+                        string errorString = String.Format("Invalid origin or referer '{0}'", callerUrl);
                         DebugLog.LogDebugMessage(errorString, DebugLog.IndentType.Indent);
                         wrappedOutput = new WrappedResult
                         {
@@ -147,14 +147,14 @@ namespace IXVEVO.SSF.WebService
                         };
                         // Sent on the listener thread before the next accept is queued, so a slow
                         // report delays this reply and every other caller by up to 10 seconds.
-                        SendDomainErrorReport(updateURLName);
+                        SendDomainErrorReport(callerHost);
                     }
                     else
                     {
                         wrappedOutput = ProcessWrappedOutput(request, response);
                         // Echoes the exact approved origin rather than a wildcard, so browsers
                         // accept the cross-origin reply only for that site.
-                        response.AddHeader(@"Access-Control-Allow-Origin", update_URL);
+                        response.AddHeader(@"Access-Control-Allow-Origin", callerUrl);
                     }
                 }
 
