@@ -392,7 +392,7 @@ namespace IXVEVO.SSF.WebService
             if (urlPath.Length == 0)
             {
                 DebugLog.LogDebugMessage("No controller provided.", DebugLog.IndentType.Indent);
-                throw new ControllerNotProvidedException(404, "No controller provided.");
+                throw new ControllerNotProvidedException((int)HttpStatusCode.NotFound, "No controller provided.");
             }
 
             var controllerName = urlPath[0];
@@ -400,7 +400,7 @@ namespace IXVEVO.SSF.WebService
             if (controller == null)
             {
                 DebugLog.LogDebugMessage(String.Format("Unable to find controller for '{0}'", controllerName), DebugLog.IndentType.Indent);
-                throw new ControllerNotFoundException(404,
+                throw new ControllerNotFoundException((int)HttpStatusCode.NotFound,
                                                       String.Format("Unable to find controller for '{0}'", controllerName));
             }
 
@@ -415,7 +415,7 @@ namespace IXVEVO.SSF.WebService
                 if (!Dispatcher.TryPerformAction(controller, action, out outputResult))
                 {
                     DebugLog.LogDebugMessage(String.Format("Could not find action '{0}'.", action), DebugLog.IndentType.Indent);
-                    throw new ActionNotFoundException(404,String.Format("Could not find action '{0}'.", action));
+                    throw new ActionNotFoundException((int)HttpStatusCode.NotFound,String.Format("Could not find action '{0}'.", action));
                 }
 
                 return outputResult;
@@ -438,7 +438,7 @@ namespace IXVEVO.SSF.WebService
                 }
                 // Any other handler failure is reported as 400 with the original exception kept as
                 // its inner exception.
-                throw new ActionFailedException(400, ex, friendlyExceptionMessageString);
+                throw new ActionFailedException((int)HttpStatusCode.BadRequest, ex, friendlyExceptionMessageString);
             }
         }
     }
