@@ -85,9 +85,9 @@ namespace IXVEVO.SSF.WebService
     /// <returns></returns>
     private void LoadHPSSFConfig()
     {
-      var returnConfig = new XmlDocument();
+      var config = new XmlDocument();
       // External references in the config, such as DTDs, are not fetched.
-      returnConfig.XmlResolver = null;
+      config.XmlResolver = null;
       var signatureChecker = new SignCheckerHp();
       var hpssfconfigFileFinder = new HPSSFConfigFileFinder();
       
@@ -118,11 +118,11 @@ namespace IXVEVO.SSF.WebService
 
       if (hpssfconfigAsm != null)
       {
-        foreach (string asm in hpssfconfigAsm.GetManifestResourceNames())
+        foreach (string resourceName in hpssfconfigAsm.GetManifestResourceNames())
         {
           byte[] resData = new byte[0];
           string resType = "ResourceTypeCode.ByteArray";
-          using (System.IO.Stream stream = hpssfconfigAsm.GetManifestResourceStream(asm))
+          using (System.IO.Stream stream = hpssfconfigAsm.GetManifestResourceStream(resourceName))
           {
             try
             {
@@ -142,7 +142,7 @@ namespace IXVEVO.SSF.WebService
               // remove signed characters
               string validXmlText = unsignedText.Substring(unsignedText.IndexOf('<'));
 
-              returnConfig.LoadXml(validXmlText);
+              config.LoadXml(validXmlText);
               break;
             }
             catch
@@ -154,7 +154,7 @@ namespace IXVEVO.SSF.WebService
       }
 
       // This is always set, and stays an empty document when no config loaded.
-      ConfigFile = returnConfig;
+      ConfigFile = config;
     }
 
     public abstract void Start();
