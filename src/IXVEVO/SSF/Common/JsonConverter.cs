@@ -33,7 +33,7 @@ namespace IXVEVO.SSF.Common
       // The first run of digits, with its optional minus, is the millisecond offset from the
       // epoch.
       var reg = new Regex(@"-?\d+");
-      var jsonDateTimeOffset = reg.Match(dateStr.ToString());
+      var jsonDateTimeOffset = reg.Match(dateStr);
 
       var newDateTime = _baseDate.AddMilliseconds(Convert.ToDouble(jsonDateTimeOffset.ToString()));
       

@@ -28,7 +28,7 @@ namespace IXVEVO.SSF.WebService
       DebugLog.Init("IXVEVO.SSF.WebService", false);
       if (DebugLog.IsDebug)
       {
-        DebugLog.LogWithProductInfo(Assembly.GetEntryAssembly().GetName().Name, Assembly.GetExecutingAssembly().GetName().Name, Application.ProductVersion.ToString(), true);
+        DebugLog.LogWithProductInfo(Assembly.GetEntryAssembly().GetName().Name, Assembly.GetExecutingAssembly().GetName().Name, Application.ProductVersion, true);
       }
 
       // The setting can only switch debug on. A missing or unparseable value leaves the state that
@@ -120,8 +120,8 @@ namespace IXVEVO.SSF.WebService
       {
         foreach (string resourceName in hpssfconfigAsm.GetManifestResourceNames())
         {
-          byte[] resData = new byte[0];
-          string resType = "ResourceTypeCode.ByteArray";
+          byte[] resData;
+          string resType;
           using (System.IO.Stream stream = hpssfconfigAsm.GetManifestResourceStream(resourceName))
           {
             try
@@ -136,7 +136,7 @@ namespace IXVEVO.SSF.WebService
               // Each byte becomes one char with the same value.
               foreach (byte b in resData)
               {
-                unsignedText += ((char)b).ToString();
+                unsignedText += (char)b;
               }
 
               // remove signed characters

@@ -63,7 +63,7 @@ namespace IXVEVO.SSF.WebService
             _listener.Stop();
             if (DebugLog.IsDebug)
             {
-                DebugLog.LogWithProductInfo(Assembly.GetEntryAssembly().GetName().Name, Assembly.GetExecutingAssembly().GetName().Name, Application.ProductVersion.ToString(), false);
+                DebugLog.LogWithProductInfo(Assembly.GetEntryAssembly().GetName().Name, Assembly.GetExecutingAssembly().GetName().Name, Application.ProductVersion, false);
             }
             DebugLog.Flush(true);
         }
