@@ -269,8 +269,6 @@ namespace IXVEVO.SSF.WebService
                         response.Close();
                     }
                 }
-
-                req = null;
             }
         }
 
