@@ -122,7 +122,7 @@ namespace IXVEVO.SSF.WebService.Models
                     return;
                 }
                 //Check to see if it's an anonymous object, if so, perform the anonymous object check
-                if (IsAnnonymousObject(o))
+                if (IsAnonymousObject(o))
                 {
                     var objectType = o.GetType();
 
@@ -155,7 +155,7 @@ namespace IXVEVO.SSF.WebService.Models
         /// Identifies compiler-generated anonymous types from C# ("&lt;&gt;") or VB ("VB$") by
         /// their name and attributes.
         /// </summary>
-        private static bool IsAnnonymousObject(object o)
+        private static bool IsAnonymousObject(object o)
         {
             if (o == null)
             {
