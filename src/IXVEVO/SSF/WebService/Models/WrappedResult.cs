@@ -72,14 +72,6 @@ namespace IXVEVO.SSF.WebService.Models
             }
             else
             {
-                if (o is string)
-                {
-                    this.Result = o;
-                    code = HttpStatusCode.OK;
-                    status = Status.Success.ToString();
-                    message = "";
-                    return;
-                }
                 // Must come before the HttpException test, since SsfBaseException derives from it
                 // and would otherwise lose its Description and status mapping.
                 if (o is SsfBaseException)
@@ -143,7 +135,8 @@ namespace IXVEVO.SSF.WebService.Models
                         }
                     }
                 }
-                // Any other object, and an anonymous one without a version, is the result as it is.
+                // A string, any other object, and an anonymous one without a version, is the result
+                // as it is.
                 this.Result = o;
                 code = HttpStatusCode.OK;
                 status = Status.Success.ToString();
